@@ -117,8 +117,8 @@ namespace ExtensionSolution
 			if (_coreDriver != null)
 			{
 				_coreDriver.MixInputVolumeNativeChanged += _onMixInputVolumeFeedback;
-				_coreDriver.AnalogIn12IsStereoChanged += _onAnalogIsStereroFeedback;
-				_coreDriver.AnalogIn34IsStereoChanged += _onAnalogIsStereroFeedback;
+				_coreDriver.AnalogIn12IsStereoChanged += _onAnalogIsStereoFeedback;
+				_coreDriver.AnalogIn34IsStereoChanged += _onAnalogIsStereoFeedback;
 			}
 
 			// If the UI was built before this point, OnUICreated and OnUIBound will not run again,
@@ -262,9 +262,9 @@ namespace ExtensionSolution
 		/// Fires for both the 1/2 and 3/4 stereo flags, since a stereo change can alter which
 		/// inputs are visible.
 		/// </summary>
-		private void _onAnalogIsStereroFeedback(object sender, IntegerEventArgs args)
+		private void _onAnalogIsStereoFeedback(object sender, IntegerEventArgs args)
 		{
-			DBG.d(string.Format ("_onAnalogIsStereroFeedback - {0}", args.Value));
+			DBG.d(string.Format ("_onAnalogIsStereoFeedback - {0}", args.Value));
 			setDeviceProperties();
 		}
 
@@ -294,8 +294,8 @@ namespace ExtensionSolution
 			if (_coreDriver != null)
 			{
 				_coreDriver.MixInputVolumeNativeChanged -= _onMixInputVolumeFeedback;
-				_coreDriver.AnalogIn12IsStereoChanged -= _onAnalogIsStereroFeedback;
-				_coreDriver.AnalogIn34IsStereoChanged -= _onAnalogIsStereroFeedback;
+				_coreDriver.AnalogIn12IsStereoChanged -= _onAnalogIsStereoFeedback;
+				_coreDriver.AnalogIn34IsStereoChanged -= _onAnalogIsStereoFeedback;
 				// The driver reference is cleared so later feedback or slider calls do nothing.
 				_coreDriver = null;
 			}
