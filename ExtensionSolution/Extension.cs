@@ -57,8 +57,7 @@ namespace ExtensionSolution
 		// 
 		public void ConsoleCommand(string cmd)
 		{
-			string s = cmd.ToString();
-			var tokens = s.Split(' ');
+			var tokens = cmd.Split(' ');
 
 			// Only the first token is checked, and any word containing "debug" matches.
 			if (tokens[0].ToLower().Contains("debug"))
